@@ -321,6 +321,9 @@ namespace UnityEngine
             parent.children.Add(this);
         }
 
+        // A direct child by name, active or not.
+        public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
+
         public int GetSiblingIndex() { return parent == null ? 0 : parent.children.IndexOf(this); }
     }
 
