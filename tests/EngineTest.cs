@@ -15,5 +15,12 @@ public abstract class EngineTest
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
         File.Delete(prefs);
         Host.Reset();
+        Host.RegisterScene(0, () => { loads++; Scenes.Menu(); });
+        Host.RegisterScene(1, () => { loads++; Scenes.Level(); });
     }
+
+    // How many scenes have been loaded
+    protected int loads;
+
+    protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 }

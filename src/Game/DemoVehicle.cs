@@ -221,14 +221,12 @@ namespace Game
                     SpriteRenderer sr = o.GetComponent<SpriteRenderer>();
                     sr.sortingOrder += 4;
                 }
+            }
 
-                // This is inside the per-part loop, so slow motion and the fade restart once for
-                // every body part.
-                if (PlayerData.Instance.slowMo)
-                    StartCoroutine(SlowMoEffect(0.8f, 0.25f));
+            if (PlayerData.Instance.slowMo)
+                StartCoroutine(SlowMoEffect(0.8f, 0.25f));
 
-                StartCoroutine(FindObjectOfType<FadeController>().SmoothFade(true));
-            }            
+            StartCoroutine(FindObjectOfType<FadeController>().SmoothFade(true));
         }
 
         // Shows some jet effects after crash

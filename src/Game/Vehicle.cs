@@ -33,9 +33,9 @@ namespace Game
                 // The flag is stored before a coroutine starts, so either coroutine sees the new
                 // state from its first step.
                 Active = value;
-                // Starting by string lets StopCoroutine("Accelerate") or StopCoroutine("Brake")
-                // find it, but neither is stopped here, so a quick toggle can leave both running
-                // on the same motor value.
+                // Starting by string lets StopCoroutine find the other motor coroutine, which is
+                // stopped first, so a quick toggle never leaves both running on the motor value.
+                StopCoroutine(value ? "Brake" : "Accelerate");
                 if (value) StartCoroutine("Accelerate");
                 else StartCoroutine("Brake");
             }
