@@ -9,6 +9,7 @@ using Game;
 using Interface;
 using UnityEngine;
 using UnityEngine.UI;
+using static Scenes;
 
 public static class Scenes
 {
@@ -84,6 +85,26 @@ public static class Scenes
         return car;
     }
 
+    public static GameObject Named(string name) { return Array.Find(UnityEngine.Object.FindObjectsOfType(typeof(Transform)), t => t.name == name) is Transform t ? t.gameObject : null; }
+
+    // The physics' part: the vehicle rolls at its wheels' motor speed until it reaches x.
+    public static void DriveTo(GameObject car, float x)
+    {
+        for (int frame = 0; frame < 3600 && car.transform.position.x < x; frame++)
+        {
+            car.GetComponent<Rigidbody2D>().velocity = new Vector2(-car.GetComponent<WheelJoint2D>().motor.motorSpeed / 100, 0);
+            Host.Play(Host.Frame);
+        }
+    }
+
+    public static void Touch(GameObject target, GameObject other) { target.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>()); }
+
+    public static void Hit(GameObject target, GameObject other, float speed)
+    {
+        var contact = new ContactPoint2D(target.transform.position, new Vector2(0, -speed));
+        target.SendMessage("OnCollisionEnter2D", new Collision2D(other.GetComponent<Collider2D>(), contact));
+    }
+
     public static void Menu()
     {
         Common();
@@ -153,26 +174,6 @@ static class Program
     static void Say(string line) { Console.WriteLine(line); }
 
     static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-
-    static GameObject Named(string name) { return Array.Find(UnityEngine.Object.FindObjectsOfType(typeof(Transform)), t => t.name == name) is Transform t ? t.gameObject : null; }
-
-    // The physics' part: the vehicle rolls at its wheels' motor speed until it reaches x.
-    static void DriveTo(GameObject car, float x)
-    {
-        for (int frame = 0; frame < 3600 && car.transform.position.x < x; frame++)
-        {
-            car.GetComponent<Rigidbody2D>().velocity = new Vector2(-car.GetComponent<WheelJoint2D>().motor.motorSpeed / 100, 0);
-            Host.Play(Host.Frame);
-        }
-    }
-
-    static void Touch(GameObject target, GameObject other) { target.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>()); }
-
-    static void Hit(GameObject target, GameObject other, float speed)
-    {
-        var contact = new ContactPoint2D(target.transform.position, new Vector2(0, -speed));
-        target.SendMessage("OnCollisionEnter2D", new Collision2D(other.GetComponent<Collider2D>(), contact));
-    }
 
     static string Saved(string field)
     {
