@@ -229,11 +229,6 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObject.SendMessage(methodName, value, options);
-        }
-
         internal Component MemberwiseCloneFor(GameObject copy)
         {
             var clone = (Component)MemberwiseClone();
