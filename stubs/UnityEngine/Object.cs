@@ -258,8 +258,7 @@ namespace UnityEngine
         // Stops only the coroutines that were started by that name.
         public void StopCoroutine(string methodName)
         {
-            foreach (Coroutine c in Host.routines.Where(c => c.owner == this && c.name == methodName).ToList())
-                Host.Stop(c);
+            Host.StopWhere(c => c.owner == this && c.name == methodName);
         }
 
         public void Invoke(string methodName, float time) { Host.invokes.Add((this, methodName, Time.time + time)); }
