@@ -55,6 +55,9 @@ public class LevelTests : EngineTest
         Assert.Equal((int)vehicle.transform.position.x, level.distance);
         Assert.Equal(0.75f, vehicle.GetComponent<AudioSource>().pitch, 3);
         Assert.InRange(level.flyingTime, 0.9f, 1.1f);
+        Hit(vehicle.gameObject, Named("Ground"), 1);
+        Host.Play(1);
+        Assert.InRange(level.flyingTime, 1.9f, 2.1f);
 
         Named("WheelBack").SendMessage("OnCollisionStay2D", new Collision2D(Named("Ground").GetComponent<Collider2D>()));
         float flying = level.flyingTime;
@@ -156,7 +159,9 @@ public class LevelTests : EngineTest
     [Fact]
     public void FuelIsPickedOnceWithARisingFadingPopup()
     {
-        Begin();
+        Vehicle vehicle = Begin();
+        vehicle.active = true;
+        DriveTo(vehicle.gameObject, 8);
         GameObject fuel = Named("Fuel");
         Touch(fuel, Named("Hood"));
         Touch(fuel, Named("Hood"));
@@ -225,6 +230,12 @@ public class LevelTests : EngineTest
         }
         Assert.Contains(ends, y => y > 7.8f);
         Assert.Contains(ends, y => y < 3.2f);
+
+        while (platform.GetComponent<Rigidbody2D>().velocity.y == 0) Host.Play(Host.Frame);
+        platform.Activate();
+        float stoppedAt = platform.transform.position.y;
+        Host.Play(1);
+        Assert.Equal(stoppedAt, platform.transform.position.y);
     }
 
     [Fact]
@@ -278,7 +289,7 @@ public class LevelTests : EngineTest
 
         rope.connectedTarget.transform.position = new Vector3(31, 2, 0);
         Host.Play(0.1f);
-        Assert.Equal(new Vector3(31, 2, 0), rope.GetComponent<LineRenderer>().GetPosition(4));
+        Assert.Equal(new Vector3(31, 2, 0), rope.GetComponent<LineRenderer>().GetPosition(5));
     }
 
     [Fact]

@@ -49,6 +49,12 @@ public class MenuTests : EngineTest
         Assert.False(yes.activeSelf);
         confirm.Close();
         Assert.False(confirm.gameObject.activeSelf);
+
+        var inactive = new GameObject("Panel", typeof(UIPanel));
+        inactive.SetActive(false);
+        inactive.GetComponent<UIPanel>().Show();
+        Host.Play(Host.Frame);
+        Assert.True(inactive.activeSelf);
     }
 
     [Fact]

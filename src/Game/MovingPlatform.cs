@@ -23,6 +23,7 @@ namespace Game
         public float speed = 1;
 
         private bool active = false;
+        private bool stopped;
 
         private Rigidbody2D body;
 
@@ -38,14 +39,16 @@ namespace Game
 
         public void Activate()
         {
-            // For selfActive platforms, calling this while moving stops the platform. Otherwise it
-            // starts a new trip.
+            // For selfActive platforms, calling this while moving stops the platform until the next
+            // call. Otherwise it starts a new trip.
             if (selfActive && active)
             {
                 Deactivate();
+                stopped = true;
             }
             else
             {
+                stopped = false;
                 // direction is not normalized, so speed scales with trip length: a 5-unit trip at
                 // speed 1 moves at 5 units/s.
                 direction = endPosition - startPosition;
@@ -87,8 +90,8 @@ namespace Game
         void Update()
         {
             // A selfActive platform restarts in the next frame after each trip, so with returning
-            // set it shuttles forever.
-            if (selfActive && !active) Activate();
+            // set it shuttles until Activate stops it.
+            if (selfActive && !active && !stopped) Activate();
         }
     }
 }

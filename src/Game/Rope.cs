@@ -40,7 +40,7 @@ namespace Game
         void Start()
         {
             //Set lines amount
-            line.positionCount = elements + 1;
+            line.positionCount = elements + 2;
 
             line.SetPosition(0, jointTarget.transform.position);
 
@@ -60,7 +60,7 @@ namespace Game
                 line.SetPosition(i + 1, joints[i].transform.position);
             }
 
-            line.SetPosition(elements, connectedTarget.transform.position);
+            line.SetPosition(elements + 1, connectedTarget.transform.position);
 
             //Connecting halls of the rope among themselves using DistanceJoint2D components
             jointTarget.GetComponent<DistanceJoint2D>().connectedBody = joints[0].GetComponent<Rigidbody2D>();
@@ -70,6 +70,7 @@ namespace Game
 
             // The last segment holds connectedTarget, and the loop below links the rest in order.
             joints[elements - 1].GetComponent<DistanceJoint2D>().connectedBody = connectedTarget;
+            joints[elements - 1].GetComponent<DistanceJoint2D>().distance = Vector2.Distance(jointTarget.position, connectedTarget.position) / elements;
 
             for (int i = 0; i < elements - 1; i++)
             {
@@ -88,7 +89,7 @@ namespace Game
             {
                 line.SetPosition(i + 1, joints[i].transform.position);
             }
-            line.SetPosition(elements, connectedTarget.transform.position);
+            line.SetPosition(elements + 1, connectedTarget.transform.position);
         }
 	}
 }

@@ -178,15 +178,15 @@ namespace Game
         void OnCollisionEnter2D(Collision2D col)
         {
             if (LevelManager.Instance == null) return;
-            // Cleared on every collision, so contact only stays true after a ground hit that got
-            // past the justHit guard.
+            // Cleared on every collision and once Update has read it, so contact only marks a
+            // ground hit, past the justHit guard, since the last frame.
             contact = false;
             if (col.transform.tag == "NPC")
             {
                 // The cooldown restarts on each NPC hit, so repeated NPC touches keep ground hits
                 // muted for another 0.2 s.
                 StopCoroutine("IgnoreCollision");
-                StartCoroutine(IgnoreCollision(0.2f));
+                StartCoroutine("IgnoreCollision", 0.2f);
                 // Assumes every object tagged NPC has a Body component; any other NPC-tagged
                 // collider throws here.
                 Ragdoll r = col.transform.GetComponent<Body>().pRagDoll;
@@ -199,7 +199,7 @@ namespace Game
             {
                 contact = true;
                 StopCoroutine("IgnoreCollision");
-                StartCoroutine(IgnoreCollision(0.2f));
+                StartCoroutine("IgnoreCollision", 0.2f);
                 Vector2 pos = col.contacts[0].point;
                 // This is squared speed, so the limit of 35 is about 5.9 units/s of closing speed
                 // (5.9² ≈ 35).
@@ -344,6 +344,7 @@ namespace Game
                 // when no wheel reports contact.
                 if (body.velocity.magnitude < 2 || contact)
                     isFlying = false;
+                contact = false;
 
                 if (isFlying)
                     LevelManager.Instance.flyingTime += Time.deltaTime;

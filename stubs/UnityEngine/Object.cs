@@ -250,9 +250,11 @@ namespace UnityEngine
         // Runs the coroutine to its first yield at once.
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
 
-        public Coroutine StartCoroutine(string methodName)
+        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+
+        public Coroutine StartCoroutine(string methodName, object value)
         {
-            return Host.StartCoroutine(this, (IEnumerator)Host.Call(this, Host.Method(GetType(), methodName), null), methodName);
+            return Host.StartCoroutine(this, (IEnumerator)Host.Call(this, Host.Method(GetType(), methodName), value), methodName);
         }
 
         // Stops only the coroutines that were started by that name.
