@@ -64,7 +64,6 @@ namespace UnityEngine
 
         public Collider2D collider { get; }
         public Transform transform { get { return collider.transform; } }
-        public GameObject gameObject { get { return collider.gameObject; } }
         public ContactPoint2D[] contacts { get; }
     }
 
