@@ -87,6 +87,14 @@ public static class Scenes
 
     public static GameObject Named(string name) { return Array.Find(UnityEngine.Object.FindObjectsOfType(typeof(Transform)), t => t.name == name) is Transform t ? t.gameObject : null; }
 
+    public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    // The saved player data, decrypted as PlayerData reads it
+    public static string SavedData()
+    {
+        return Crypto.Decrypt(PlayerPrefs.GetString("PlayerData"), "PASSWORD_HERE", "SALT_HERE", "SHA1", 2, "IV_16_CHARS_HERE", 256);
+    }
+
     // The physics' part: the vehicle rolls at its wheels' motor speed until it reaches x.
     public static void DriveTo(GameObject car, float x)
     {
@@ -173,12 +181,9 @@ static class Program
 {
     static void Say(string line) { Console.WriteLine(line); }
 
-    static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-
     static string Saved(string field)
     {
-        string json = Crypto.Decrypt(PlayerPrefs.GetString("PlayerData"), "PASSWORD_HERE", "SALT_HERE", "SHA1", 2, "IV_16_CHARS_HERE", 256);
-        return JsonDocument.Parse(json).RootElement.GetProperty(field).ToString();
+        return JsonDocument.Parse(SavedData()).RootElement.GetProperty(field).ToString();
     }
 
     static void Countdown()

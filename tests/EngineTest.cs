@@ -21,6 +21,4 @@ public abstract class EngineTest
 
     // How many scenes have been loaded
     protected int loads;
-
-    protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 }

@@ -1,7 +1,7 @@
-using Assets.Scripts.Common;
 using Game;
 using UnityEngine;
 using Xunit;
+using static Scenes;
 
 public class PlayerDataTests : EngineTest
 {
@@ -19,18 +19,13 @@ public class PlayerDataTests : EngineTest
         Host.LoadScene(0);
     }
 
-    static string Saved()
-    {
-        return Crypto.Decrypt(PlayerPrefs.GetString(Key), "PASSWORD_HERE", "SALT_HERE", "SHA1", 2, "IV_16_CHARS_HERE", 256);
-    }
-
     [Fact]
     public void FirstStartSavesNewGameEncryptedAndLaterStartLoadsIt()
     {
         Start();
         Assert.DoesNotContain("coins", PlayerPrefs.GetString(Key));
-        Assert.Contains("\"coins\":100100100", Saved());
-        Assert.Contains("\"tutor\":true", Saved());
+        Assert.Contains("\"coins\":100100100", SavedData());
+        Assert.Contains("\"tutor\":true", SavedData());
         Assert.Equal(new[] { true, false }, PlayerData.Instance.levelsOpen);
 
         PlayerData.Instance.coins = 7;
@@ -41,6 +36,6 @@ public class PlayerDataTests : EngineTest
         Assert.Equal(7, PlayerData.Instance.coins);
         Assert.True(PlayerData.Instance.blood);
         Assert.False(PlayerData.Instance.tutor);
-        Assert.Contains("\"tutor\":false", Saved());
+        Assert.Contains("\"tutor\":false", SavedData());
     }
 }
