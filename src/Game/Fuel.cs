@@ -47,7 +47,7 @@ namespace Game
             ParticleEffect(LevelManager.Instance.coinPickEffect, gameObject.transform.position, 1);
             // The popup below shows "+10", so keep the two amounts in step.
             LevelManager.Instance.fuel += 10;
-            var popup = (GameObject)Instantiate(LevelManager.Instance.fuelPickText);
+            var popup = Instantiate(LevelManager.Instance.fuelPickText);
             popup.GetComponent<Interface.PopupText>().point = gameObject.transform.position;
             popup.GetComponent<Interface.PopupText>().popupString = "+10";
             DestroyObject(gameObject);

@@ -52,7 +52,7 @@ namespace Game
             {
                 // Segments spawn 0.2 units apart straight down from the anchor, and the joints
                 // then pull them into place.
-                joints[i] = (GameObject)Instantiate(jointPrefab, jointTarget.position + jointComponent.anchor + new Vector2(0, -0.2f * i), Quaternion.identity);
+                joints[i] = Instantiate(jointPrefab, jointTarget.position + jointComponent.anchor + new Vector2(0, -0.2f * i), Quaternion.identity);
                 // Total rope mass stays 0.5 whatever the count: 10 segments weigh 0.05 each.
                 joints[i].GetComponent<Rigidbody2D>().mass = 0.5f / elements;
                 //Attach joint to rope

@@ -305,7 +305,7 @@ namespace Game
             int i = 0;
             foreach (GameObject particle in LevelManager.Instance.crashEffects)
             {
-                crashEffectList[i] = (GameObject)Instantiate(particle, spawnEffectPos, particle.transform.rotation);
+                crashEffectList[i] = Instantiate(particle, spawnEffectPos, particle.transform.rotation);
                 Destroy(crashEffectList[i], 8f);
                 i++;
             }
