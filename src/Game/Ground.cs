@@ -58,10 +58,10 @@ namespace Game
 		
 		public static Vector3[] toVector3Array(Vector2[] vectors)
 		{
-			return Array.ConvertAll<Vector2, Vector3>(vectors, getV2fromV3);
+			return Array.ConvertAll<Vector2, Vector3>(vectors, getV3fromV2);
 		}
 
-		public static Vector3 getV2fromV3(Vector2 v2)
+		public static Vector3 getV3fromV2(Vector2 v2)
 		{
 			return new Vector3(v2.x, v2.y, 0);
 		}
