@@ -127,7 +127,7 @@ namespace Game
             Time.timeScale = 1f;
             // 0.017 s matches the physics step that SlowMoEffect would use at a time scale of
             // 0.85; SlowMoEffect puts it back to 0.02 when it ends.
-            Time.fixedDeltaTime = 1.7f * 0.01f;
+            Time.fixedDeltaTime = 0.017f;
 
             // Ignore crash behaviors
             foreach (Body s in stickParts)
