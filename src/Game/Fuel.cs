@@ -4,7 +4,7 @@ namespace Game
 {
     public class Fuel : MonoBehaviour
     {
-        FixedJoint2D joint = default(FixedJoint2D);
+        FixedJoint2D joint;
         bool picked = false;
 
         /// <summary>
