@@ -27,10 +27,10 @@ namespace Game
 
         public void SpawnRagdoll()
         {
-			var rS = curVehicleObject.GetComponentInChildren<RagdollSpawner> ();
+			var ragdollSpawner = curVehicleObject.GetComponentInChildren<RagdollSpawner> ();
 			// Does nothing when the vehicle has no RagdollSpawner.
-			if (rS != null) {
-				rS.SpawnRagdoll ();
+			if (ragdollSpawner != null) {
+				ragdollSpawner.SpawnRagdoll ();
 			}
         }
 	}
