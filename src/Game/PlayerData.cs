@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game;
 using Assets.Scripts.Common;
 
 namespace Game
